@@ -192,10 +192,10 @@ namespace UnityEngine
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; }
 
-        // Anchors are not modelled: the rect is sizeDelta, placed around the pivot.
+        // Anchors are not modelled: the rect is as large as sizeDelta.
         public Rect rect
         {
-            get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
+            get { return new Rect(sizeDelta.x, sizeDelta.y); }
         }
     }
 
