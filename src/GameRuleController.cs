@@ -120,7 +120,7 @@ public class GameRuleController : SingletonMonoBehaviour<GameRuleController>
                 return;
             }
 
-            SingletonMonoBehaviour<StateManager>.Instance.ShiftTo(StateManager.LosePlayer);
+            StateManager.Instance.ShiftTo(StateManager.LosePlayer);
 
             // Surviving rivals stop chasing and wander once the player is out.
             ChangeAllEnemiesAI(AIInputWrapper.AiType.RandomWalk);
@@ -178,7 +178,7 @@ public class GameRuleController : SingletonMonoBehaviour<GameRuleController>
     {
         // Rival ranks scatter around the player's rank; Random.Range with ints excludes the upper
         // bound, so the offset is -10..9. Example: rank 3 plus -7 is clamped to 0.
-        var rank = SingletonMonoBehaviour<ScoreManager>.Instance.Rank;
+        var rank = ScoreManager.Instance.Rank;
         rank += UnityEngine.Random.Range(-10, 10);
         rank = Mathf.Clamp(rank, 0, ScoreManager.requireExp.Length - 1);
         var enemy = Instantiate(EnemyPrefab, transform);
@@ -194,13 +194,13 @@ public class GameRuleController : SingletonMonoBehaviour<GameRuleController>
         // only two remain.
         enemy.GetComponent<AIInputWrapper>()
             .ChangeAI(enemyNum != 1 ? AIInputWrapper.AiType.RandomWalk : AIInputWrapper.AiType.AttackPlayer);
-        SingletonMonoBehaviour<SkinManager>.Instance.GetRandomSkin().RegisterController(enemy);
+        SkinManager.Instance.GetRandomSkin().RegisterController(enemy);
         ActiveEnemies.Add(enemy);
     }
 
     private void InitEnemiesTransform()
     {
-        var spawnPoints = SingletonMonoBehaviour<FieldManager>.Instance.currentField.SpawnPoints;
+        var spawnPoints = FieldManager.Instance.currentField.SpawnPoints;
         // Shuffled so rivals start at different spawn points each match; with more rivals than
         // points the index wraps and several share a point.
         spawnPoints = spawnPoints.OrderBy(_ => Guid.NewGuid()).ToArray();
@@ -263,7 +263,7 @@ public class GameRuleController : SingletonMonoBehaviour<GameRuleController>
 
         if (!player.isDead && ActiveEnemies.Count <= 0)
         {
-            SingletonMonoBehaviour<StateManager>.Instance.ShiftTo(StateManager.Success);
+            StateManager.Instance.ShiftTo(StateManager.Success);
         }
 
         // When two rivals remain alongside the living player, all of them turn on the player.
