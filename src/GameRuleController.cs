@@ -160,15 +160,12 @@ public class GameRuleController : SingletonMonoBehaviour<GameRuleController>
         nowPlayerCount = PlayerNum;
     }
 
-    /// <summary>
-    /// The parameter is the rival count, not the total player count.
-    /// </summary>
-    private void SetEnemies(int playerNum)
+    private void SetEnemies(int enemyCount)
     {
         // Reshuffles the shared static array, so each match gets a fresh order and the first
         // enemyNum names are distinct entries.
         nameList = nameList.OrderBy(i => Guid.NewGuid()).ToArray();
-        for (int i = 0; i < playerNum; i++)
+        for (int i = 0; i < enemyCount; i++)
         {
             CreateEnemy(i);
         }
@@ -240,7 +237,7 @@ public class GameRuleController : SingletonMonoBehaviour<GameRuleController>
         ActiveEnemies.Clear();
     }
 
-    private void LosePlayer(BallHolderController machine)
+    private void LosePlayer(BallHolderController holder)
     {
         // The last one standing is never counted down, so a second death at the end cannot lower
         // the count below one.
@@ -250,16 +247,16 @@ public class GameRuleController : SingletonMonoBehaviour<GameRuleController>
         }
 
         nowPlayerCount -= 1;
-        var isEnemy = Player != machine;
+        var isEnemy = Player != holder;
         if (isEnemy)
         {
-            ActiveEnemies.Remove(machine);
+            ActiveEnemies.Remove(holder);
             // Removed from the list at once so win checks see the new count, but the object
             // lingers 2 seconds before being destroyed.
-            Destroy(machine.gameObject, 2f);
+            Destroy(holder.gameObject, 2f);
         }
 
-        OnDeadPlayer?.Invoke(machine);
+        OnDeadPlayer?.Invoke(holder);
 
         if (!player.isDead && ActiveEnemies.Count <= 0)
         {
